@@ -18,12 +18,11 @@ namespace Agilent.SYVOTOR.GUI
 			// CreateSubKey opens the key if it exists, so this both creates an empty list on first
 			// use and reads a saved one.
 			RegistryKey rk = Registry.CurrentUser.CreateSubKey(registryKey);
-			string[] valueNames = rk.GetValueNames();
 			for(int i = 0; i < rk.ValueCount; i++) 
 			{
-				// Entries are read in the order the registry returns value names, which is
-				// expected to match the File0, File1, ... order written by RefreshRegistry.
-				mru.Insert(i, rk.GetValue(valueNames[i]));
+				// Entries are read by name, File0 upward, in the order RefreshRegistry writes them;
+				// the registry may return value names in any order.
+				mru.Insert(i, rk.GetValue("File" + i.ToString()));
 			}
 		}
 

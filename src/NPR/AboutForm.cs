@@ -137,9 +137,9 @@ namespace Agilent.SYVOTOR.NPR {
 		private void AboutForm_Load(object sender, System.EventArgs e) {
 			this.Cursor = Cursors.IBeam;
 
-			// The version comes from the assembly's ProductVersion, not from any property set on
-			// this form.
-			txtAppInfo.Text = "Version: " + ProductVersion;
+			// The version comes from AppVersionInfo, which matches the AssemblyVersion attribute;
+			// Mono's ProductVersion does not read that attribute and gives 1.0.0.0.
+			txtAppInfo.Text = "Version: " + AppVersionInfo.Version;
 			txtReleaseDate.Text = "Release Date: " + relDate;
 
 			timer1.Enabled = true;

@@ -41,9 +41,9 @@ namespace Agilent.SYVOTOR.NPR
 		private System.Windows.Forms.Timer startTimer;
 		private System.ComponentModel.IContainer components;
 
-		private TallalorNPRProject project;
+		private AgtNPRProject project;
 
-		public SelfTestForm( TallalorNPRProject project )
+		public SelfTestForm( AgtNPRProject project )
 		{
 			// Required for Windows Form Designer support
 			InitializeComponent();
