@@ -104,10 +104,20 @@ namespace BenchStandIn
 				string command;
 				while ((command = ReadCommand(stream, out block)) != null)
 				{
+					// A command is a header and, after a space, its argument.
+					string header = command;
+					string argument = "";
+					int space = command.IndexOf(' ');
+					if (space > 0)
+					{
+						header = command.Substring(0, space);
+						argument = command.Substring(space + 1).Trim();
+					}
+
 					string answer;
 					lock (this)
 					{
-						answer = generator ? SignalGenerator(command, block) : SpectrumAnalyzer(command);
+						answer = generator ? SignalGenerator(header.ToUpper(), argument, block) : SpectrumAnalyzer(header.ToUpper(), argument);
 					}
 					if (answer != null)
 					{
@@ -163,18 +173,9 @@ namespace BenchStandIn
 			return command.ToString().Trim();
 		}
 
-		private string SignalGenerator(string command, byte[] block)
+		private string SignalGenerator(string header, string argument, byte[] block)
 		{
-			string header = command;
-			string argument = "";
-			int space = command.IndexOf(' ');
-			if (space > 0)
-			{
-				header = command.Substring(0, space);
-				argument = command.Substring(space + 1).Trim();
-			}
-
-			switch (header.ToUpper())
+			switch (header)
 			{
 				case "*IDN?": return "Agilent Technologies," + signalGeneratorModel + ",US00000001," + signalGeneratorFirmware;
 				case "*OPT?": return arb ? "601,UNT,1E5" : "UNT,1E5";
@@ -191,21 +192,11 @@ namespace BenchStandIn
 			return null;
 		}
 
-		private string SpectrumAnalyzer(string command)
+		private string SpectrumAnalyzer(string header, string argument)
 		{
-			string header = command;
-			string argument = "";
-			int space = command.IndexOf(' ');
-			if (space > 0)
-			{
-				header = command.Substring(0, space);
-				argument = command.Substring(space + 1).Trim();
-			}
-
-			switch (header.ToUpper())
+			switch (header)
 			{
 				case "*IDN?": return "Agilent Technologies," + spectrumAnalyzerModel + ",US00000002," + spectrumAnalyzerFirmware;
-				case "*OPT?": return "B7J,122";
 				case ":ROSC:SOUR?": return reference;
 				case ":CALC:MARK:X": markerFrequency = Double.Parse(argument, CultureInfo.InvariantCulture); break;
 				case ":CALC:MARK:Y?": return Level(markerFrequency).ToString("R", CultureInfo.InvariantCulture);
