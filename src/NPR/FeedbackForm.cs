@@ -305,51 +305,80 @@ namespace Agilent.SYVOTOR.NPR
                     // The status text follows the flag set by abortButton_Click, which is checked
                     // after Apply returns.
                     if (aborted)
-                        statusBar.Text = "Correction aborted";						
+                        SetStatus("Correction aborted");						
                     else
                         if (performance.Succeeded)
-                        statusBar.Text = "Correction completed successfully";
+                        SetStatus("Correction completed successfully");
                     else
-                        statusBar.Text = "Correction failed";
+                        SetStatus("Correction failed");
                 }
                 else
                 {
                     performance = project.Corrections.Verify();
 
                     if (aborted)
-                        statusBar.Text = "Verification aborted";						
+                        SetStatus("Verification aborted");						
                     else
-                        statusBar.Text = "Verification completed";
+                        SetStatus("Verification completed");
                 }
             }
             catch (Exception e)
             {
-                string message = e.Message;
-										
-                MessageBox.Show(this, message, TitleString,
-                    MessageBoxButtons.OK, 
-                    MessageBoxIcon.Error);
-
-                // On an exception the form is finished here instead of by OnMeasurementCompleted.
-                // Close is enabled, but Save stays off because no new results were produced.
-                ShowElapsedTime();
-                EnableButtons(true);
-                saveButton.Enabled = false;
-                imdView.OnMeasurementCompleted();
-
-                if (correcting) 
-                    statusBar.Text = "Correction failed";
-                else
-                    statusBar.Text = "Verification completed";
-				
-                Refresh();
+                OnMeasurementFailed(e.Message);
             }
+        }
+
+        private delegate void TextHandler(string text);
+
+        private void SetStatus(string text)
+        {
+            if (InvokeRequired)
+            {
+                Invoke(new TextHandler(SetStatus), new object[] {text});
+                return;
+            }
+            statusBar.Text = text;
+        }
+
+        private void OnMeasurementFailed(string message)
+        {
+            if (InvokeRequired)
+            {
+                Invoke(new TextHandler(OnMeasurementFailed), new object[] {message});
+                return;
+            }
+            MessageBox.Show(this, message, TitleString,
+                MessageBoxButtons.OK, 
+                MessageBoxIcon.Error);
+
+            // On an exception the form is finished here instead of by OnMeasurementCompleted.
+            // Close is enabled, but Save stays off because no new results were produced.
+            ShowElapsedTime();
+            EnableButtons(true);
+            saveButton.Enabled = false;
+            imdView.OnMeasurementCompleted();
+
+            if (correcting) 
+                statusBar.Text = "Correction failed";
+            else
+                statusBar.Text = "Verification completed";
+				
+            Refresh();
         }
 
         #region Measurement completed event handlers.
 
+        // AgtNPRCorrections raises these on the measurement thread; like SetStatus and
+        // OnMeasurementFailed, each hands itself to the form's own thread, which alone may change
+        // the form's controls.
+
         private void OnTuned(double f) 
         {
+            if (InvokeRequired)
+            {
+                Invoke(new AgtNPRCorrections.TunedHandler(OnTuned), new object[] {f});
+                return;
+            }
             ShowElapsedTime();
 			imdView.OnTuned(f);
             Refresh();
@@ -357,24 +386,44 @@ namespace Agilent.SYVOTOR.NPR
 		
 		private void OnLevelUpdated(double f, double level)
 		{
+			if (InvokeRequired)
+			{
+				Invoke(new AgtNPRCorrections.LevelUpdatedHandler(OnLevelUpdated), new object[] {f, level});
+				return;
+			}
 			imdView.OnLevelUpdated(f, level);
             Refresh();
 		}
 
         private void OnIterationUpdated(int iteration) 
         {
+            if (InvokeRequired)
+            {
+                Invoke(new AgtNPRCorrections.IterationUpdatedHandler(OnIterationUpdated), new object[] {iteration});
+                return;
+            }
             iterationTextBox.Text = iteration.ToString();
             Refresh();
         }
 
         private void OnStageUpdated(string stage) 
         {
+            if (InvokeRequired)
+            {
+                Invoke(new AgtNPRCorrections.StageUpdatedHandler(OnStageUpdated), new object[] {stage});
+                return;
+            }
             stageTextBox.Text = stage;
             Refresh();
         }
 
         private void OnMeasurementCompleted() 
         {
+            if (InvokeRequired)
+            {
+                Invoke(new AgtNPRCorrections.MeasurementCompletedHandler(OnMeasurementCompleted));
+                return;
+            }
             ShowElapsedTime();
             EnableButtons(true);
 

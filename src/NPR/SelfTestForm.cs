@@ -370,7 +370,7 @@ namespace Agilent.SYVOTOR.NPR
 		/// </summary>
 		private void RunSelfTest()
 		{
-			statusBar.Text = "Testing...";
+			SetStatus( "Testing..." );
 
 			bool sgTestIOPassed = false;
 
@@ -385,9 +385,9 @@ namespace Agilent.SYVOTOR.NPR
 			}
 			catch( Exception exception )
 			{
-				statusBar.Text = "Signal Generator I/O test failed";
+				SetStatus( "Signal Generator I/O test failed" );
 				FailTest( sgTestIOPassFailLabel );
-				MessageBox.Show( this, exception.Message, "Agilent Signal Studio for Noise Power Ratio", MessageBoxButtons.OK, MessageBoxIcon.Warning );
+				ShowWarning( exception.Message );
 			}
 
 			bool sgModelSupportPassed = false;
@@ -404,7 +404,7 @@ namespace Agilent.SYVOTOR.NPR
 				}
 				else
 				{
-					statusBar.Text = "Signal Generator model is not supported";
+					SetStatus( "Signal Generator model is not supported" );
 					FailTest( sgModelSupportPassFailLabel );
 				}
 			}
@@ -422,7 +422,7 @@ namespace Agilent.SYVOTOR.NPR
 				}
 				else
 				{
-					statusBar.Text = "Signal Generator does not have compatible firmware";
+					SetStatus( "Signal Generator does not have compatible firmware" );
 					FailTest( sgFirmwareCompatibilityPassFailLabel );
 				}
 			}
@@ -440,7 +440,7 @@ namespace Agilent.SYVOTOR.NPR
 				}
 				else
 				{
-					statusBar.Text = "Signal Generator is not equipped with an ARB";
+					SetStatus( "Signal Generator is not equipped with an ARB" );
 					FailTest( sgARBPassFailLabel );
 				}
 			}
@@ -460,7 +460,7 @@ namespace Agilent.SYVOTOR.NPR
 				}
 				else
 				{
-					statusBar.Text = "Signal Generator does not have the required software option";
+					SetStatus( "Signal Generator does not have the required software option" );
 					FailTest( sgSoftwareOptionPassFailLabel );
 				}
 			}
@@ -477,9 +477,9 @@ namespace Agilent.SYVOTOR.NPR
 			}
 			catch( Exception exception )
 			{
-				statusBar.Text = "Spectrum Analyzer I/O test failed";
+				SetStatus( "Spectrum Analyzer I/O test failed" );
 				FailTest( saTestIOPassFailLabel );
-				MessageBox.Show( this, exception.Message, "Agilent Signal Studio for Noise Power Ratio", MessageBoxButtons.OK, MessageBoxIcon.Warning );
+				ShowWarning( exception.Message );
 			}
 
 			bool saModelSupportPassed = false;
@@ -495,7 +495,7 @@ namespace Agilent.SYVOTOR.NPR
 				}
 				else
 				{
-					statusBar.Text = "Spectrum Analyzer model is not supported";
+					SetStatus( "Spectrum Analyzer model is not supported" );
 					FailTest( saModelSupportPassFailLabel );
 				}
 			}
@@ -513,7 +513,7 @@ namespace Agilent.SYVOTOR.NPR
 				}
 				else
 				{
-					statusBar.Text = "Spectrum Analyzer does not have compatible firmware";
+					SetStatus( "Spectrum Analyzer does not have compatible firmware" );
 					FailTest( saFirmwareCompatibilityPassFailLabel );
 				}
 			}
@@ -532,7 +532,7 @@ namespace Agilent.SYVOTOR.NPR
 				}
 				else
 				{
-					statusBar.Text = "Spectrum Analyzer does not have an RF connection to the Signal Generator";
+					SetStatus( "Spectrum Analyzer does not have an RF connection to the Signal Generator" );
 					FailTest( saRFConnectionPassFailLabel );
 				}
 			}
@@ -551,43 +551,88 @@ namespace Agilent.SYVOTOR.NPR
 				}
 				else
 				{
-					statusBar.Text = "Spectrum Analyzer does not share an RF reference with the Signal Generator";
+					SetStatus( "Spectrum Analyzer does not share an RF reference with the Signal Generator" );
 					FailTest( saRFReferencePassFailLabel );
 				}
 			}
 
 			// Enabled whether the checks passed or failed.
-			closeButton.Enabled = true;
+			Invoke( new MethodInvoker( EnableCloseButton ) );
 
 			// "All tests passed" appears only when all ten flags are set; otherwise the status
 			// keeps the last failure message.
 			if ( sgTestIOPassed && sgModelSupportPassed && sgFirmwareCompatibilityPassed && sgARBPassed && sgSoftwareOptionPassed && saTestIOPassed && saModelSupportPassed && saFirmwareCompatibilityPassed && saRFConnectionPassed && saRFReferencePassed )
 			{
-				statusBar.Text = "All tests passed";
-				this.Refresh();
+				SetStatus( "All tests passed" );
+				Invoke( new MethodInvoker( this.Refresh ) );
 			}
 		}
 
+		private delegate void TestHandler( Label label );
+		private delegate void TextHandler( string text );
+
 		/// <summary>
 		/// Image indexes are 0 while running, 1 for pass and 2 for fail, so the image list resource
-		/// must keep that order. Refresh repaints at once so each step shows as it happens.
+		/// must keep that order. Refresh repaints at once so each step shows as it happens. Called
+		/// from the checks' thread, these and the helpers below hand themselves to the form's own
+		/// thread, which alone may change its controls.
 		/// </summary>
 		private void BeginTest( Label label )
 		{
+			if ( InvokeRequired )
+			{
+				Invoke( new TestHandler( BeginTest ), new object[] { label } );
+				return;
+			}
 			label.Image = statusImageList.Images[ 0 ];
 			this.Refresh();
 		}
 
 		private void PassTest( Label label )
 		{
+			if ( InvokeRequired )
+			{
+				Invoke( new TestHandler( PassTest ), new object[] { label } );
+				return;
+			}
 			label.Image = statusImageList.Images[ 1 ];
 			this.Refresh();
 		}
 
 		private void FailTest( Label label )
 		{
+			if ( InvokeRequired )
+			{
+				Invoke( new TestHandler( FailTest ), new object[] { label } );
+				return;
+			}
 			label.Image = statusImageList.Images[ 2 ];
 			this.Refresh();
+		}
+
+		private void SetStatus( string text )
+		{
+			if ( InvokeRequired )
+			{
+				Invoke( new TextHandler( SetStatus ), new object[] { text } );
+				return;
+			}
+			statusBar.Text = text;
+		}
+
+		private void ShowWarning( string message )
+		{
+			if ( InvokeRequired )
+			{
+				Invoke( new TextHandler( ShowWarning ), new object[] { message } );
+				return;
+			}
+			MessageBox.Show( this, message, "Agilent Signal Studio for Noise Power Ratio", MessageBoxButtons.OK, MessageBoxIcon.Warning );
+		}
+
+		private void EnableCloseButton()
+		{
+			closeButton.Enabled = true;
 		}
 
 		private void closeButton_Click(object sender, System.EventArgs e)
