@@ -22,6 +22,8 @@ namespace Agilent.SYVOTOR.NPR.Tests
 		/// </summary>
 		private static string RunFeedbackForm(FeedbackForm form)
 		{
+			// The measurement's thread may change no control: Mono then throws where it does.
+			Control.CheckForIllegalCrossThreadCalls = true;
 			form.Show();
 			StatusBar statusBar = Bench.Field<StatusBar>(form, "statusBar");
 			Button closeButton = Bench.Field<Button>(form, "closeButton");

@@ -22,6 +22,8 @@ namespace Agilent.SYVOTOR.NPR.Tests
 			using (Bench bench = new Bench(flags))
 			using (SelfTestForm form = new SelfTestForm(new AgtNPRProject(bench.Settings)))
 			{
+				// The checks' thread may change no control: Mono then throws where it does.
+				Control.CheckForIllegalCrossThreadCalls = true;
 				form.Show();
 				StatusBar statusBar = Bench.Field<StatusBar>(form, "statusBar");
 				Button closeButton = Bench.Field<Button>(form, "closeButton");

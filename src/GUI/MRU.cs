@@ -24,6 +24,7 @@ namespace Agilent.SYVOTOR.GUI
 				// the registry may return value names in any order.
 				mru.Insert(i, rk.GetValue("File" + i.ToString()));
 			}
+			rk.Close();
 		}
 
 		public string this[int i]
@@ -79,6 +80,8 @@ namespace Agilent.SYVOTOR.GUI
 				// Values are named File0 upward, with File0 the newest entry.
 				rk.SetValue("File" + i.ToString(), aL[i]);
 			}
+			// Closing the key releases it and writes the list out at once.
+			rk.Close();
 		}
 
 		public int Length

@@ -110,6 +110,7 @@ namespace Agilent.SYVOTOR.NPR
                 // Text labels
                 e.Graphics.DrawString(Convert.ToString(i) + "%", labelFont , 
                     textBrush, r.Left - 3, ypos, sf);
+                sf.Dispose();
             }
 
             // ++++++++++ Draw Grid lines for the x-axis. +++++++++++
@@ -151,6 +152,7 @@ namespace Agilent.SYVOTOR.NPR
 
                     // Display labels.
                     e.Graphics.DrawString(Convert.ToString(i), labelFont , textBrush, xpos - 6 , r.Bottom + 3);
+                    sf.Dispose();
                 }
             }
 
@@ -164,7 +166,7 @@ namespace Agilent.SYVOTOR.NPR
             ArrayList al = new ArrayList(SAMP_AREA);
 
             // Tell paint to clip to the drawing area.
-            e.Graphics.Clip = new Region(r);
+            e.Graphics.SetClip(r);
 
             // Calculate and draw the points on the curve.
             for (double u = REFWIN_BASE; u < REFWIN_TOP; u += SAMP_INCR)
@@ -216,7 +218,14 @@ namespace Agilent.SYVOTOR.NPR
                 // DrawLines needs at least two points, so Data must hold two or more entries when
                 // it is not null.
                 e.Graphics.DrawLines(p, points);
+                p.Dispose();
             }
+
+            // The pens, brush and font hold GDI handles until disposed.
+            gridPen.Dispose();
+            curvePen.Dispose();
+            textBrush.Dispose();
+            labelFont.Dispose();
         }
         
         // Properties

@@ -361,7 +361,7 @@ namespace Agilent.SYVOTOR.NPR
             if (correcting) 
                 statusBar.Text = "Correction failed";
             else
-                statusBar.Text = "Verification completed";
+                statusBar.Text = "Verification failed";
 				
             Refresh();
         }
@@ -512,13 +512,20 @@ namespace Agilent.SYVOTOR.NPR
                 StreamWriter w = new StreamWriter(fs);
 
                 // Each line holds one "frequency, power" pair, formatted with the current culture.
-                for (int i = 0; i < performance.Count; i++)
+                // The file is closed even when a write fails.
+                try
                 {
-                    double f = performance.GetFrequency(i);
-                    double p = performance.GetPower(i);
-                    w.WriteLine(f.ToString() + ", " + p.ToString());
+                    for (int i = 0; i < performance.Count; i++)
+                    {
+                        double f = performance.GetFrequency(i);
+                        double p = performance.GetPower(i);
+                        w.WriteLine(f.ToString() + ", " + p.ToString());
+                    }
                 }
-                w.Close();
+                finally
+                {
+                    w.Close();
+                }
                 currentFileName = filename;
             }
             catch (System.Exception)

@@ -161,7 +161,7 @@ namespace Agilent.SYVOTOR.NPR
 			}
 
 			// Tell paint to clip to the drawing area.
-			e.Graphics.Clip = new Region(r);
+			e.Graphics.SetClip(r);
 
 			// One slot per key: the level as a bar, the tuned key as a red line through its slot.
 			Brush barBrush = new SolidBrush(Color.Blue);
@@ -180,6 +180,14 @@ namespace Agilent.SYVOTOR.NPR
 					e.Graphics.DrawLine(tunedPen, x + slot / 2, r.Top, x + slot / 2, r.Bottom);
 				}
 			}
+
+			// The pens, brushes, font and format hold GDI handles until disposed.
+			gridPen.Dispose();
+			tunedPen.Dispose();
+			textBrush.Dispose();
+			barBrush.Dispose();
+			labelFont.Dispose();
+			sf.Dispose();
 		}
 
         // Properties
