@@ -146,13 +146,8 @@ namespace Agilent.SYVOTOR.NPR
                 // Labels appear every 5 units only: 0, 5, 10 and 15.
                 if ((int)i % 5 == 0)
                 {
-                    StringFormat sf = new StringFormat();
-                    sf.Alignment = StringAlignment.Far ;
-                    sf.LineAlignment = StringAlignment.Center;
-
                     // Display labels.
                     e.Graphics.DrawString(Convert.ToString(i), labelFont , textBrush, xpos - 6 , r.Bottom + 3);
-                    sf.Dispose();
                 }
             }
 
@@ -203,7 +198,7 @@ namespace Agilent.SYVOTOR.NPR
                     double p_amp = ccdfData[sampleIndex] == 0 ? -100 : Math.Log10(ccdfData[sampleIndex] * 100);
                     // Sample i is plotted at x = i * 0.1. Entries beyond index 150 fall past the
                     // right edge and are clipped.
-                    double sampleX = (double)sampleIndex * SAMP_INCR;
+                    double sampleX = sampleIndex * SAMP_INCR;
 
                     // Convert PAMP to a y coordinate.
                     int y = (int)((p_amp * gain_y) + offset_y);
